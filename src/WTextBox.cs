@@ -1,0 +1,47 @@
+using System.Windows.Forms;
+
+namespace ObjectTypeWizard
+{
+	/// <summary>
+	/// Summary description for WTextBox.
+	/// </summary>
+	public class WTextBox : System.Windows.Forms.TextBox
+	{
+		public delegate void PasteEvent();
+		public event PasteEvent OnPasteEvent;
+		public WTextBox()
+		{
+		}
+		protected override void WndProc(ref Message m) 
+		{
+			if( m.Msg == 770 ) // (0x00000302) WM_Paste
+			{
+				// With a subscriber, the handler replaces the default paste and the base handler
+				// is skipped. Without one, the normal paste runs.
+				if( OnPasteEvent != null )
+				{
+					OnPasteEvent();
+					return;
+				}
+			}
+				
+			 base.WndProc(ref m);
+		}
+
+		#region Component Designer generated code
+		/// <summary> 
+		/// Required method for Designer support - do not modify 
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.SuspendLayout();
+			// 
+			// WTextBox
+			// 
+			this.ResumeLayout(false);
+
+		}
+		#endregion
+	}
+}
