@@ -11,11 +11,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Resources;
 using Crownwood.DotNetMagic.Forms;
-using CommunicationConfigWizard;
-using DRAVEVIO.PCM.Connectivity.IEC61850;
 using System.Xml.Schema;
-using DRAVEVIO.PCM.Connectivity.Core.SysCfg.Templates;
-using DRAVEVIO.PCM.Protection.Common.PCM.Interfaces;
 namespace ObjectTypeWizard {
     // Main class
     public partial class ObjectTypeWizardMain : WizardDialog, IPCMConfigurationWizard {

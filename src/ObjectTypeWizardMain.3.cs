@@ -10,11 +10,9 @@ using System.Windows.Forms;
 
 using Crownwood.DotNetMagic.Forms;
 using Crownwood.DotNetMagic.Controls;
-using Crownwood.DotNetMagic.Docking;
 
 using DRAVEVIO.PCM.PCMInterfaces;
 using DRAVEVIO.PCM.PCMConfigurationWizard;
-using DRAVEVIO.PCM.LoggingUtilities;
 using DRAVEVIO.PCM.Utility.Exceptions;
 using DRAVEVIO.PCM.Utility.Logging;
 
@@ -224,7 +222,7 @@ namespace ObjectTypeWizard
 			sIED = "";
 			wizardXML = new WizardXML();	
 
-			string path = "\\";
+			string path = "\\/";
 			char[] a = path.ToCharArray();
 			string []fileNames = null;
 
@@ -280,6 +278,30 @@ namespace ObjectTypeWizard
 		}
 
 		#region Methods called when wizard is initializing
+
+        /// <summary>
+        /// Reads the order number fields of the IED type sIED, with their descriptions, release IDs
+        /// and identification parameters, from the hardware version mappings, then populates the combos
+        /// </summary>
+		private void ProcessXML()
+		{
+			wizardXML.ReadValues(sIED, "SWRevision", out asSWRevisions);
+			wizardXML.ReadValues(sIED, "FunctionalLevelFun", out asFunctionalLevelFuns);
+			wizardXML.ReadValues(sIED, "HWNumber", out asHWNumbers);
+			wizardXML.ReadValues(sIED, "AuxiliarVoltageRange", out asAuxiliarVoltageRanges);
+			wizardXML.ReadValues(sIED, "SensorSupport", out asSensorSupports);
+			wizardXML.ReadValues(sIED, "DisplaySupport", out asDisplaySupports);
+			wizardXML.ReadDescriptions(sIED, "SWRevision", out asSWRevisionDescriptions);
+			wizardXML.ReadDescriptions(sIED, "FunctionalLevelFun", out asFunctionalLevelFunDescriptions);
+			wizardXML.ReadDescriptions(sIED, "HWNumber", out asHWNumberDescriptions);
+			wizardXML.ReadDescriptions(sIED, "AuxiliarVoltageRange", out asAuxiliarVoltageRangeDescriptions);
+			wizardXML.ReadDescriptions(sIED, "SensorSupport", out asSensorSupportDescriptions);
+			wizardXML.ReadDescriptions(sIED, "DisplaySupport", out asDisplaySupportDescriptions);
+			// One release ID per software revision, in the same order.
+			wizardXML.ReadField(sIED, "SWRevision", "ReleaseID", out asReleaseIDs);
+			wizardXML.ReadParameter(sIED, out asIEDIdentificationParameters);
+			PopulateOrderNumberControls();
+		}
 
         /// <summary>
         /// Populates all combo controls

@@ -21,7 +21,7 @@ using DRAVEVIO.PCM.Communication;
 using DRAVEVIO.PCM.Utility;
 using DRAVEVIO.PCM.Utility.Logging;
 using DRAVEVIO.PCM.PCMConfigurationWizard;
-using DRAVEVIO.PCM.SCLHandlerCommon;
+using PCMInterfaces = DRAVEVIO.PCM.PCMInterfaces;
 
 namespace ObjectTypeWizard
 {
@@ -324,7 +324,7 @@ namespace ObjectTypeWizard
 		/// </summary>
 		private void SetDRAVEVIOLogo()
 		{
-			String chars = "\\";  
+			String chars = "\\/";  
 			char[] delimitArray = chars.ToCharArray(); 
 			
 			// Get the base directory for any new types add here

@@ -197,6 +197,7 @@ namespace ObjectTypeWizard
             this.OnlineConfigurationRadio.Name = "OnlineConfigurationRadio";
             this.helpProvider1.SetShowHelp(this.OnlineConfigurationRadio, ((bool)(resources.GetObject("OnlineConfigurationRadio.ShowHelp"))));
             this.OnlineConfigurationRadio.TabStop = true;
+            this.OnlineConfigurationRadio.CheckedChanged += new System.EventHandler(this.OnlineConfigurationRadio_CheckedChanged);
             //
             // button2
             //

@@ -18,11 +18,7 @@ using System.Windows.Forms;
 using DRAVEVIO.PCM.PCMConfigurationWizard;
 using DRAVEVIO.PCM.PCMInterfaces;
 using DRAVEVIO.PCM.PCMInterfaces.Communication;
-using DRAVEVIO.PCM.ProjectDataServer;
-using DRAVEVIO.FI;
-using DRAVEVIO.FI.RED500Wizard;
 using DRAVEVIO.PCM.Communication;
-using DRAVEVIO.PCM.Logging;
 #endregion
 
 
