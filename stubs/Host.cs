@@ -37,17 +37,22 @@ namespace DRAVEVIO.PCM.PCMConfigurationWizard
 	}
 
 	/// <summary>
-	/// The host's communication setup wizard: here one blank page.
+	/// The host's communication setup wizard: here one blank page, from which Back leads back.
 	/// </summary>
 	public class CommunicationConfigWizard : IPCMConfigurationWizard
 	{
+		private IPCMConfigurationWizardControl wizardControl;
+
 		public WizardPage[] GetWizardPages()
 		{
-			return new WizardPage[] { new WizardPage() };
+			WizardPage page = new WizardPage();
+			page.Enter += delegate { wizardControl.EnableBackButton = Status.Yes; };
+			return new WizardPage[] { page };
 		}
 
 		public void SetWizardControl(IPCMConfigurationWizardControl wizardControl)
 		{
+			this.wizardControl = wizardControl;
 		}
 
 		public void SetTargetObject(IPCMNavigatorStructureObject nso)

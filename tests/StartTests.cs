@@ -1,0 +1,31 @@
+using Xunit;
+
+namespace Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void Navigation()
+		{
+			using (Harness h = new Harness("ObjectType=REF601", "RevisionREF601=C", "IEDType=REF601"))
+			{
+				Assert.Equal("OnlineOffline", h.Page);
+				Assert.Equal("PCM Object Type Configuration", h.Wizard.WizardControl.Title);
+				h.Click("Next");
+				Assert.Equal("", h.Page);
+				h.Click("Next");
+				Assert.Equal("OrderNumberSelection", h.Page);
+				h.Click("Back");
+				Assert.Equal("", h.Page);
+				h.Click("Back");
+				Assert.Equal("OnlineOffline", h.Page);
+				h.Get<System.Windows.Forms.RadioButton>("OfflineConfigurationRadio").Checked = true;
+				h.Click("Next");
+				Assert.Equal("OrderNumberSelection", h.Page);
+				Assert.Empty(h.Messages);
+				h.Click("Cancel");
+				Assert.False(h.Wizard.Visible);
+			}
+		}
+	}
+}
