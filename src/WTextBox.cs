@@ -28,6 +28,20 @@ namespace ObjectTypeWizard
 			 base.WndProc(ref m);
 		}
 
+		/// <summary>
+		/// Mono pastes on Ctrl+V without sending WM_PASTE, so the keystroke is handled as the
+		/// message is.
+		/// </summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			if( keyData == ( Keys.Control | Keys.V ) && OnPasteEvent != null )
+			{
+				OnPasteEvent();
+				return true;
+			}
+			return base.ProcessCmdKey(ref msg, keyData);
+		}
+
 		#region Component Designer generated code
 		/// <summary> 
 		/// Required method for Designer support - do not modify 
