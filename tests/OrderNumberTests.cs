@@ -48,11 +48,11 @@ namespace Tests
 				ComboBox types = h.Get<ComboBox>("FiederTerminalTypeCombo");
 				Assert.Equal(new[] { "REF601", "REF601R", "REF610" }, types.Items.Cast<string>());
 				types.SelectedIndex = 2;
-				Assert.Equal(new[] { "101", "110" }, h.Get<ComboBox>("HWNumberCombo").Items.Cast<string>());
+				Assert.Equal(new[] { "110", "111" }, h.Get<ComboBox>("HWNumberCombo").Items.Cast<string>());
 				Assert.Equal(new[] { "B" }, h.Get<ComboBox>("SWRevisionCombo").Items.Cast<string>());
 				h.Get<ComboBox>("HWNumberCombo").SelectedIndex = 1;
-				Assert.Equal("110", h.Get<TextBox>("HWNumberTextBox").Text);
-				Assert.Equal("Hardware 110: 12 binary inputs, 12 outputs", h.Get<Label>("HWNumberInfoLabel").Text);
+				Assert.Equal("111", h.Get<TextBox>("HWNumberTextBox").Text);
+				Assert.Equal("Hardware 111: 16 binary inputs, 12 outputs", h.Get<Label>("HWNumberInfoLabel").Text);
 			}
 		}
 
@@ -75,10 +75,11 @@ namespace Tests
 				Type(h, "DisplaySupportTextBox", "D");
 				Assert.True(NextEnabled(h));
 
-				// REF610 offers B, A, 101 or 110, L, N and D.
+				// REF610 offers B, A, 110 or 111, L, N and D; a hardware number it lacks falls back
+				// to its first.
 				h.Get<ComboBox>("FiederTerminalTypeCombo").SelectedIndex = 2;
-				Assert.Equal(new[] { "C", "B", "102", "L", "S", "D" }, Boxes(h));
-				Assert.Equal(new[] { "Invalid", "Invalid", "Invalid", "L", "Invalid", "D" }, new[] { "SWRevisionCombo", "FunctionalLevelFunCombo", "HWNumberCombo", "AuxiliarVoltageRangeCombo", "SensorSupportCombo", "DisplaySupportCombo" }.Select(c => h.Get<ComboBox>(c).Text));
+				Assert.Equal(new[] { "C", "B", "110", "L", "S", "D" }, Boxes(h));
+				Assert.Equal(new[] { "Invalid", "Invalid", "110", "L", "Invalid", "D" }, new[] { "SWRevisionCombo", "FunctionalLevelFunCombo", "HWNumberCombo", "AuxiliarVoltageRangeCombo", "SensorSupportCombo", "DisplaySupportCombo" }.Select(c => h.Get<ComboBox>(c).Text));
 				Assert.False(NextEnabled(h));
 			}
 		}
