@@ -123,8 +123,8 @@ namespace Crownwood.DotNetMagic.Controls
 			TrailerPanel.Resize += delegate { LayoutTrailer(); };
 			ShowFinishButton = Status.No;
 
-			backButton.Click += delegate { Move(BackClick, -1); };
-			nextButton.Click += delegate { Move(NextClick, 1); };
+			backButton.Click += delegate { Step(BackClick, -1); };
+			nextButton.Click += delegate { Step(NextClick, 1); };
 			finishButton.Click += delegate
 			{
 				if (FinishClick != null)
@@ -215,7 +215,7 @@ namespace Crownwood.DotNetMagic.Controls
 			}
 		}
 
-		private void Move(CancelEventHandler handler, int step)
+		private void Step(CancelEventHandler handler, int step)
 		{
 			CancelEventArgs e = new CancelEventArgs();
 			if (handler != null)
