@@ -58,6 +58,14 @@ namespace Tests
 			get { return Wizard.WizardControl.WizardPages[Wizard.WizardControl.SelectedIndex].Name; }
 		}
 
+		/// <summary>
+		/// What the wizard wrote to the host's output window.
+		/// </summary>
+		public string[] Output
+		{
+			get { return ((PCMNavigator)Nso.Kernel.Navigator).OutputWindow.Lines.ToArray(); }
+		}
+
 		public object Property(string name)
 		{
 			return Nso.Dso.GetPropertyValue(name);

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
-using DRAVEVIO.PCM.PCMInterfaces;
 using Xunit;
 
 namespace Tests
@@ -84,11 +83,6 @@ namespace Tests
 
 		private static readonly string[] LocalBay = { "Bay.IP=127.0.0.1" };
 
-		private static string[] Output(Harness h)
-		{
-			return ((PCMNavigator)h.Nso.Kernel.Navigator).OutputWindow.Lines.ToArray();
-		}
-
 		[Fact]
 		public void ReadDownloadsTheCidAfterAWrongAndARightLoginAndImportsIt()
 		{
@@ -99,7 +93,7 @@ namespace Tests
 				Assert.Equal(new[] { "The device could not be accessed. Please check if the device is in service mode.\nAuthentication failed." }, h.Messages.Select(m => m.Replace("\r", "")));
 				string cid = Path.Combine(Path.Combine(h.Nso.Kernel.PCMDataLocation, "FIConPackImportedCID"), "spazc40x.cid");
 				Assert.Equal(Cid, File.ReadAllText(cid));
-				Assert.Equal(new[] { "Imported " + cid + " into IED" }, Output(h));
+				Assert.Equal(new[] { "Imported " + cid + " into IED" }, h.Output);
 				Assert.Equal("REF601R", h.Property("IEDType"));
 				Assert.False(h.Get<Button>("ReadMMIFileButton").Enabled);
 				Assert.Equal("Wizard has successfully collected parameter configuration data.", h.Get<Label>("MMIFileDownloadResultLabel_3").Text);

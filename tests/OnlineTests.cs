@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using DRAVEVIO.PCM.PCMInterfaces;
 using ObjectTypeWizard;
 using Xunit;
 
@@ -36,11 +35,6 @@ namespace Tests
 			return h;
 		}
 
-		private static string[] Output(Harness h)
-		{
-			return ((PCMNavigator)h.Nso.Kernel.Navigator).OutputWindow.Lines.ToArray();
-		}
-
 		[Fact]
 		public void ScanReadsTypeRevisionAndOrderNumberThenReadAndFinish()
 		{
@@ -54,7 +48,7 @@ namespace Tests
 				Assert.Equal("MMIFileDownload", h.Page);
 				h.Click("ReadMMIFileButton");
 				string mimic = Path.Combine(Path.Combine(h.Nso.Kernel.PCMDataLocation, "FIConPackImportedCID"), "mimic.bin");
-				Assert.Equal(new[] { "Mimic file: " + mimic, "Function blocks: PHLPTOC1, PHHPTOC1, DARREC1" }, Output(h));
+				Assert.Equal(new[] { "Mimic file: " + mimic, "Function blocks: PHLPTOC1, PHHPTOC1, DARREC1" }, h.Output);
 				Assert.Equal("mimic", File.ReadAllText(mimic));
 				Assert.Equal("Wizard has successfully collected parameter configuration data.", h.Get<Label>("MMIFileDownloadResultLabel_3").Text);
 				Assert.False(h.Get<Button>("ReadMMIFileButton").Enabled);
@@ -104,7 +98,7 @@ namespace Tests
 			{
 				h.Click("ReadMMIFileButton");
 				Assert.Equal(new[] { "The IED does not support the selected IED firmware version." }, h.Messages);
-				Assert.Empty(Output(h));
+				Assert.Empty(h.Output);
 			}
 		}
 
@@ -116,7 +110,7 @@ namespace Tests
 				h.Click("ReadMMIFileButton");
 				Assert.Equal("The parameter configuration data could not be read.", h.Get<Label>("MMIFileDownloadResultLabel").Text);
 				Assert.True(h.Get<Button>("ReadMMIFileButton").Enabled);
-				Assert.Empty(Output(h));
+				Assert.Empty(h.Output);
 			}
 		}
 

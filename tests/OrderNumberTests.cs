@@ -141,7 +141,7 @@ namespace Tests
 				Assert.Equal("Import may be done either on a CID or an AR file. Please check the file type.", h.Get<Label>("ARInfoLabel").Text);
 				h.Get<Button>("Next").Enabled = false;
 				h.Click("ImportAR");
-				Assert.Equal(new[] { "Import configuration: IED" }, ((DRAVEVIO.PCM.PCMInterfaces.PCMNavigator)h.Nso.Kernel.Navigator).OutputWindow.Lines);
+				Assert.Equal(new[] { "Import configuration: IED" }, h.Output);
 				Assert.Equal("REF601CB102LASD", h.Property("OrderNumber"));
 				Assert.True(NextEnabled(h));
 				h.Nso.Dso.SetPropertyValue("OrderNumber", null);
