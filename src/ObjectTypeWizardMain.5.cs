@@ -978,6 +978,8 @@ namespace ObjectTypeWizard
         /// </summary>
         private void Cleanup()
         {
+            ftpKept = "";
+
             if ( cSocket != null ) 
             {
                 cSocket.Close();
@@ -999,12 +1001,13 @@ namespace ObjectTypeWizard
         /// </summary>
         private string ReadFTPLine()
         {
-            string retStr = "";
+            string retStr = ftpKept;
 
-            while( true )
+            // The socket is read only when the text kept from an earlier receive holds no
+            // complete line. Reading stops at the first receive that returns less than a full
+            // buffer.
+            while( retStr.IndexOf( '\n' ) < 0 )
             {
-                // Reading stops at the first receive that returns less than a full buffer. Only a
-                // reply that fills the buffer exactly triggers another read.
                 bytes = clientSocket.Receive( buffer, buffer.Length, 0 );
                 retStr += ASCII.GetString( buffer, 0, (int)bytes );
 
@@ -1014,36 +1017,25 @@ namespace ObjectTypeWizard
                 }
             }
 
+            // One receive can hold several replies, such as the 125 and the 226 of a small
+            // download, so only the first line is taken and the rest is kept for the next call.
+            // The '\r' stays on the line and so appears in reply.Substring(4).
             char [] seperator = {'\n'};
-            string[] replyLines = retStr.Split( seperator );
-
-            if ( retStr.Length > 2 )
-            {
-                // The reply is split on '\n', and a reply ending in "\n" leaves an empty last
-                // element, so the second-to-last element is the final status line. For example,
-                // "220 Ready\r\n" splits to ["220 Ready\r", ""] and element 0 is taken. The '\r'
-                // stays on the line and so appears in reply.Substring(4).
-                retStr = replyLines[replyLines.Length-2];
-            }
-            else
-            {
-                retStr = replyLines[0];
-            }
+            string[] replyLines = retStr.Split( seperator, 2 );
+            retStr = replyLines[0];
+            ftpKept = replyLines.Length > 1 ? replyLines[1] : "";
 
             // A fourth character other than a space marks a continuation line of a multi-line
-            // reply (for example "220-"), so the next receive is read until a line with "NNN "
-            // arrives.
-            if ( !retStr.Substring(3, 1).Equals( " " ) ) 
+            // reply (for example "220-"), so the next line is read until a line with "NNN "
+            // arrives. A shorter line followed by more text is a continuation line too.
+            if ( ( retStr.Length < 4 && ftpKept.Length > 0 ) || !retStr.Substring(3, 1).Equals( " " ) ) 
             {
                 return ReadFTPLine();
             }
 
             if ( debug ) 
             {
-                for ( int i=0; i<replyLines.Length-1; i++ )
-                {
-                    nso.Kernel.Navigator.OutputWindow.AddPane().OutputText(replyLines[i]);
-                }
+                nso.Kernel.Navigator.OutputWindow.AddPane().OutputText(retStr);
             }
 
             return retStr;

@@ -143,6 +143,7 @@ namespace ObjectTypeWizard
 		private System.Net.Sockets.Socket cSocket;
 		private int retValue;
 		private string reply;
+		private string ftpKept = "";
 		/// <summary>
 		/// The lists of order number options start as empty arrays rather than null, so code that
 		/// loops over them or reads their length works before any data is loaded.

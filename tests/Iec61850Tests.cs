@@ -13,11 +13,10 @@ namespace Tests
 	public class Iec61850Tests
 	{
 		/// <summary>
-		/// The wizard reads the reply to RETR in one receive and takes its last line, so the file
-		/// must outlast the socket buffers: otherwise "226 Transfer complete" can come in the same
-		/// receive as "125" and fail the download.
+		/// A file of some KB fits in the socket buffers, so the server's "125" and "226 Transfer
+		/// complete" replies to RETR come in one receive.
 		/// </summary>
-		private static readonly string Cid = "<SCL xmlns=\"http://www.iec.ch/61850/2003/SCL\"><IED name=\"IED1\" type=\"REF601R\" /><!--" + new string('-', 8 << 20).Replace("--", "- ") + "--></SCL>";
+		private static readonly string Cid = "<SCL xmlns=\"http://www.iec.ch/61850/2003/SCL\"><IED name=\"IED1\" type=\"REF601R\" /><!--" + new string('-', 4 << 10).Replace("--", "- ") + "--></SCL>";
 
 		/// <summary>
 		/// Debian's FTP server on 127.0.0.1 port 21, serving these files to user relay, password
@@ -133,7 +132,7 @@ namespace Tests
 		{
 			TextWriter console = Console.Out;
 			StringWriter log = new StringWriter();
-			using (new FtpServer("spazc40x.cid", "not SCL" + new string(' ', 8 << 20)))
+			using (new FtpServer("spazc40x.cid", "not SCL"))
 			using (Harness h = ReadPage("Topology", LocalBay, "relay", "secret"))
 			{
 				Console.SetOut(log);
