@@ -117,7 +117,8 @@ namespace DRAVEVIO.PCM.Communication
 		}
 
 		/// <summary>
-		/// Reads the file's bytes; Failed, to both handlers, when it is not there.
+		/// Reads the file's bytes; Failed, to both handlers, when it is not there, and then the
+		/// end of the read job, ReadComplete, to the status handler.
 		/// </summary>
 		public void StartFileReadJob(PCMFileDescription description, FileJobControl control)
 		{
@@ -125,6 +126,7 @@ namespace DRAVEVIO.PCM.Communication
 			if (!File.Exists(file))
 			{
 				PCMFileJobStatusEventHandler(FileJobStatus.Failed);
+				PCMFileJobStatusEventHandler(FileJobStatus.ReadComplete);
 				PCMFileJobReadyEventHandler(FileJobStatus.Failed, description);
 				return;
 			}

@@ -103,6 +103,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AMissingMimicFileShowsCommErrorAndTheFunctionBlocksStillReachTheImport()
+		{
+			using (Harness h = Online("F", "REF601", "0V1", "C", "1V6", "REF601CA101HASD", "25", FunctionBlockFile))
+			{
+				h.Click("ScanOrderNumberButton");
+				h.Click("Next");
+				h.Click("ReadMMIFileButton");
+				Assert.Equal(new[] { "Communication failed. Could not send command" }, h.Messages);
+				Assert.Equal(new[] { "Mimic file: ", "Function blocks: PHLPTOC1, PHHPTOC1, DARREC1" }, h.Output);
+			}
+		}
+
+		[Fact]
 		public void AMissingFunctionBlockFileShowsScanCompleteErrorAndEnablesReadAgain()
 		{
 			using (Harness h = ScannedAndChosen("F", "REF601", "0V1", "B", "5", "mimic"))
