@@ -26,6 +26,7 @@ namespace ObjectTypeWizard
 			catch (System.Xml.XmlException ex)
 			{
 				Exception x = ex;
+				throw;
 			}
 		}
 
@@ -88,7 +89,7 @@ namespace ObjectTypeWizard
 					FunctionBlockParameterMappingStructure[] fnBlockMaps = new FunctionBlockParameterMappingStructure[ names.Length ];
 					for( i = 0; i < names.Length;i++ )
 					{
-						cpSel = "//ChannelMappings/IED[@ID='" + sIED + "']//Version[@ID='" +  sVersion + "']//Channels/Channel[@ID='"+ numbers[j] + "']//FB[@CHECKPARAM='" + names[i] +"']";
+						cpSel = "(//ChannelMappings/IED[@ID='" + sIED + "']//Version[@ID='" +  sVersion + "']//Channels/Channel[@ID='"+ numbers[j] + "']//FB[@CHECKPARAM])[" + (i + 1) + "]";
 						string[] fnBlocksForCP;
 						MakeXPathQuery( cpSel, out fnBlocksForCP );
 						FunctionBlockParameterMappingStructure fbps = new FunctionBlockParameterMappingStructure();

@@ -27,7 +27,7 @@ namespace ObjectTypeWizard
         /// </summary>
         private void GetObjectOrderNumberParameters()
         {
-            object o = new object();
+            object o = null;
             // The IED type is read only when the object exists and has the property; the order
             // number lookup below depends on that type for its prefix length.
             bool f = nso.Dso == null || !nso.Dso.HasProperty("IEDType");

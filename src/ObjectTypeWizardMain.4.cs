@@ -249,11 +249,11 @@ namespace ObjectTypeWizard
 			bool NDDService = false;
 			string ConfigurationPath = "";	// 24.07.12 - 0220
 
-			// With no data location set, the folder is built next to the executing assembly path.
+			// With no data location set, the folder is built in the executing assembly's folder.
 			if (PCMDataLocation!="")
 				ConfigurationPath        = Path.Combine(Path.Combine(PCMDataLocation, "FIConPackImportedCID"), "spazc40x.cid");	// 24.01.04 - beta 7			
 			else
-				ConfigurationPath        = Path.Combine(Path.Combine(Assembly.GetExecutingAssembly().Location, "FIConPackImportedCID"), "spazc40x.cid");	// 24.01.04 - beta 7	
+				ConfigurationPath        = Path.Combine(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "FIConPackImportedCID"), "spazc40x.cid");	// 24.01.04 - beta 7	
 			
 			string ip		= "";
 			string	username	= "<username>";
@@ -338,10 +338,12 @@ namespace ObjectTypeWizard
 						else
 						{
 							MessageBox.Show( aPasswordDialog, resourceManager.GetString("loginFailed") + "\n" + e.Message, resourceManager.GetString("readConf"), MessageBoxButtons.OK, MessageBoxIcon.Warning );
+							aPasswordDialog.Dispose();
 							Cleanup();
 							return;
 						}
 					}
+					aPasswordDialog.Dispose();
 				}
 
 				try
@@ -353,8 +355,8 @@ namespace ObjectTypeWizard
 					}
 					else
 					{
-						if (!Directory.Exists(Path.Combine( Assembly.GetExecutingAssembly().Location, "FIConPackImportedCID")))	// 24.01.04 - beta 7							
-							Directory.CreateDirectory(Path.Combine( Assembly.GetExecutingAssembly().Location, "FIConPackImportedCID"));				 // 24.01.04 - beta 7							
+						if (!Directory.Exists(Path.Combine( Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "FIConPackImportedCID")))	// 24.01.04 - beta 7							
+							Directory.CreateDirectory(Path.Combine( Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "FIConPackImportedCID"));				 // 24.01.04 - beta 7							
 					}
 					// Any old CID file is removed before the download, so an earlier file is not
 					// left at the import path. Errors here are ignored and the download still
@@ -473,7 +475,7 @@ namespace ObjectTypeWizard
  					if (PCMDataLocation!="")
  						tmpresult        = Path.Combine(PCMDataLocation, "FIConPackImportedCID");
  					else
- 						tmpresult        = Path.Combine(Assembly.GetExecutingAssembly().Location, "FIConPackImportedCID");
+ 						tmpresult        = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "FIConPackImportedCID");
  					if (!Directory.Exists(tmpresult))
  						Directory.CreateDirectory(tmpresult);
  					// If creating the folder throws, tmpresult may be left as a folder path or

@@ -311,6 +311,7 @@ namespace ObjectTypeWizard
 				Image img = Image.FromFile(Path.Combine(ConnectivityPackagePath, objectTypeName + ".jpg" ));
 				Size sz = parentWizard.Picture.Size;
 				parentWizard.Picture = img.GetThumbnailImage(64, 64, null, (IntPtr)0 );
+				img.Dispose();
 			}
 			catch(System.IO.FileNotFoundException exc)
 			{
@@ -343,6 +344,7 @@ namespace ObjectTypeWizard
 				Image img = Image.FromFile(tempPath + @"\FI IED Common\Configuration Wizard\dravevio_logo.gif" );
 
 				parentWizard.Picture = img.GetThumbnailImage(64, 32, null, (IntPtr)0 );
+				img.Dispose();
 			}
 			catch (System.IO.FileNotFoundException exc)
 			{
@@ -869,7 +871,15 @@ namespace ObjectTypeWizard
             if ( debug ) 
                 nso.Kernel.Navigator.OutputWindow.AddPane().OutputText("File stream open");
 
-            CreateDataSocket();
+            try
+            {
+                CreateDataSocket();
+            }
+            catch
+            {
+                output.Close();
+                throw;
+            }
 
             long offset = 0;
             if ( resume )
@@ -900,12 +910,18 @@ namespace ObjectTypeWizard
                 }
             }
 
+            // Without a restart point the file is written from its start, so older bytes past the
+            // new end are dropped.
+            if ( offset == 0 )
+                output.SetLength( 0 );
+
             SendFTPCommand( "RETR " + remFileName );
 
             // 125 and 150 both mean the transfer is starting; anything else aborts before any data
             // is read.
             if ( retValue != 150 && retValue != 125 )
             {
+                output.Close();
                 throw new IOException(reply.Substring(4));
             }
 
@@ -1126,7 +1142,8 @@ namespace ObjectTypeWizard
         #endregion
 
         /// <summary>
-        /// Only references are dropped here; it runs only through an IDisposable reference.
+        /// References are dropped before the form itself is disposed; it runs only through an
+        /// IDisposable reference.
         /// </summary>
         void IDisposable.Dispose()
         {
@@ -1134,6 +1151,7 @@ namespace ObjectTypeWizard
             communicationWizard = null;
             communicationWrapper = null;
             parentWizard = null;
+            Dispose();
         }
 
         /// <summary>

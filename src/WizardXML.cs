@@ -32,6 +32,7 @@ namespace ObjectTypeWizard {
 			catch( XmlException e )
 		{
 				Exception ex = e;
+				throw;
 			}
 		}
 
@@ -139,9 +140,8 @@ namespace ObjectTypeWizard {
             asDescriptions = new string[tmp.Length];
 			for (int ctr = 0; ctr < tmp.Length; ctr++) 
 			{
-                // TrimEnd removes every trailing 'I' or 'D' character, not the suffix "ID". So
-                // "SensorID" gives "Sensor", and "GRIDID" gives "GR".
-                sFunction = "//Descriptions//" + sField.TrimEnd("ID".ToCharArray()) + "[@ID='" + tmp[ctr] + "']";
+                // Only the suffix "ID" is removed: "SensorID" gives "Sensor", and "GRIDID" gives "GRID".
+                sFunction = "//Descriptions//" + (sField.EndsWith("ID") ? sField.Substring(0, sField.Length - 2) : sField) + "[@ID='" + tmp[ctr] + "']";
 				MakeXPathQuery(sFunction, out asDescriptions[ctr]);
 			}
 		}

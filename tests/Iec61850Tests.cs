@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
+using ObjectTypeWizard;
 using Xunit;
 
 namespace Tests
@@ -96,6 +97,15 @@ namespace Tests
 				Assert.Equal("REF601R", h.Property("IEDType"));
 				Assert.False(h.Get<Button>("ReadMMIFileButton").Enabled);
 				Assert.Equal("Wizard has successfully collected parameter configuration data.", h.Get<Label>("MMIFileDownloadResultLabel_3").Text);
+			}
+			// With no data location the CID goes to a folder beside the plug-in.
+			using (new FtpServer("spazc40x.cid", Cid))
+			using (Harness h = ReadPage("Connectivity", new[] { "Bay.IP=127.0.0.1", "DataLocation=" }, "relay", "secret"))
+			{
+				h.Click("ReadMMIFileButton");
+				string cid = Path.Combine(Path.Combine(Path.GetDirectoryName(typeof(ObjectTypeWizardMain).Assembly.Location), "FIConPackImportedCID"), "spazc40x.cid");
+				Assert.Equal(new[] { "Imported " + cid + " into IED" }, h.Output);
+				Assert.Equal(Cid, File.ReadAllText(cid));
 			}
 		}
 

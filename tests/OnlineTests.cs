@@ -61,6 +61,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WithNoDataLocationTheMimicFileGoesBesideThePlugIn()
+		{
+			using (Harness h = new Harness("ObjectType=REF601", "RevisionREF601=", "IEDType=REF601", "Bay.ProtocolName=SPA", "Bay.DeviceFolder=" + Folder("F", "REF601", "0V1", "C", "1V6", "REF601CA101HASD", "5", "mimic", "25", FunctionBlockFile)))
+			{
+				h.Click("Next");
+				h.Click("Next");
+				h.Click("ScanOrderNumberButton");
+				h.Click("Next");
+				h.Click("ReadMMIFileButton");
+				string mimic = Path.Combine(Path.Combine(Path.GetDirectoryName(typeof(ObjectTypeWizardMain).Assembly.Location), "FIConPackImportedCID"), "mimic.bin");
+				Assert.Equal("Mimic file: " + mimic, h.Output[0]);
+				Assert.Equal("mimic", File.ReadAllText(mimic));
+			}
+		}
+
+		[Fact]
 		public void AFailedReadShowsCommErrorAndAnUnknownTypeIsInvalid()
 		{
 			using (Harness h = Online("0V1", "C"))

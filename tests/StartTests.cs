@@ -1,3 +1,6 @@
+using System.IO;
+using System.Xml;
+using ObjectTypeWizard;
 using Xunit;
 
 namespace Tests
@@ -26,6 +29,14 @@ namespace Tests
 				h.Click("Cancel");
 				Assert.False(h.Wizard.Visible);
 			}
+		}
+
+		[Fact]
+		public void AMalformedMappingFileIsNotReadAsEmpty()
+		{
+			string file = Path.Combine(OnlineTests.Folder("bad.xml", "<ChannelMappings><IED ID='REF'>"), "bad.xml");
+			Assert.Throws<XmlException>(() => new WizardXML().ProcessXML(file));
+			Assert.Throws<XmlException>(() => new MMI2ChannelMap().ProcessChannelMapFile(file, "REF", "3.5"));
 		}
 	}
 }
