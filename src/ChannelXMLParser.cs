@@ -19,15 +19,7 @@ namespace ObjectTypeWizard
 			// With no resolver, external DTDs and entities referenced by the file are not fetched.
 			m_XMLDoc.XmlResolver = null;
 			m_XMLNavigator =  m_XMLDoc.CreateNavigator();
-			try 
-			{
-				m_XMLDoc.Load(xmlPath);
-			}
-			catch (System.Xml.XmlException ex)
-			{
-				Exception x = ex;
-				throw;
-			}
+			m_XMLDoc.Load(xmlPath);
 		}
 
 		public void MakeXPathQuery( string sXPath, out string[] asStrings )

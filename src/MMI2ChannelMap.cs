@@ -39,7 +39,6 @@ namespace ObjectTypeWizard
 			FunctionBlockParameterMappingStructure[] fnBlockMappings = null;
 			foreach( ChannelParameterMappingStructure channel in mmiChannelMappings )
 			{
-				fnBlockMappings = null;
 				// The table keys are boxed ushort values, so the lookup must cast. A boxed int key
 				// never matches.
 				fnBlockMappings = ( FunctionBlockParameterMappingStructure[] )ht[ ( ushort )channel.ChannelNumber ];

@@ -44,8 +44,7 @@ namespace ObjectTypeWizard
 		{
 			// The first 50 characters are the header, and the character at index 50 is skipped.
 			// Input shorter than 51 characters throws.
-			String IED = mmiFile.Substring( 0, 50 ).ToString();
-			String CH = mmiFile.Substring( 51, mmiFile.Length - 51 ).ToString();
+			String CH = mmiFile.Substring( 51, mmiFile.Length - 51 );
 
 			string[] hexString = CH.Split( 'F' );
 			ChannelParameterMappingStructure cpms = null;

@@ -75,8 +75,7 @@ namespace ObjectTypeWizard
 							// The trimmed value of the first read becomes sIED. The order number
 							// fields are cleared before the type list is rebuilt, so choices left
 							// from a previous device are not kept.
-							string	id0		= jobDesc[0].Value.ToString().Trim();
-							sIED			= id0;
+							sIED			= jobDesc[0].Value.ToString().Trim();
 							ClearOrderNumberCompoSelections();
 							ClearOrderNumberTextFields();
 							GetIEDTypesFromTheIEDObject(); // 09.11.06 - rev. 1.6
@@ -525,7 +524,7 @@ namespace ObjectTypeWizard
 							}
 							catch (Exception e)
 							{
-								PCMToolException ptExcMMIFile = new PCMToolException(e);
+								new PCMToolException(e);
 								tmpresult = "";
 								MMIFileDownloadResultLabel.Text			= resourceManager.GetString("mimicscanCompleteError");									
 								MMIFileDownloadResultLabel_ok.Text		= "";
@@ -577,7 +576,6 @@ namespace ObjectTypeWizard
 				communicationWrapper.PCMFileJobReadyEventHandler		= new PCMFileJobReadyEvent(FileJobReadyEvent);
 				communicationWrapper.PCMFileJobStatusEventHandler		= new PCMFileJobStatusEvent(FileStatusEvent);
 				communicationWrapper.StartFileReadJob(file_desc_fb, FileJobControl.Secondary);								
-				success = false;
 				success = mre.WaitOne();
 				communicationWrapper.RetryCount		= 1; 
 				communicationWrapper.RetryDelay		= 1; //No retry file transfer 				
@@ -628,7 +626,7 @@ namespace ObjectTypeWizard
 								}										
 								catch(Exception exc)
 								{											
-									PCMToolException ptExcTypeMethod = new PCMToolException(exc);
+									new PCMToolException(exc);
 									MMIFileDownloadResultLabel.Text				= resourceManager.GetString("scanCompleteError");
 									MMIFileDownloadResultLabel_ok.Text		= "";
 									MMIFileDownloadResultLabel_ok.Update();									

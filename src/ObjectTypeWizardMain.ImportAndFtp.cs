@@ -165,7 +165,6 @@ namespace ObjectTypeWizard
 			// Every verb whose text starts with "Import" runs, in collection order.
 			for (int i = 0; i < verbs.Count; i++)
 			{
-				string verbName = verbs[i].Text;
 				if (verbs[i].Text.StartsWith("Import"))
 				{
 					verbs[i].PerformClick(nso);
@@ -221,8 +220,8 @@ namespace ObjectTypeWizard
 				}
 				else
 				{
-					string[] readVal=new string[0];
-					bool RTyp=false;;
+					string[] readVal;
+					bool RTyp=false;
 
 					// If the HW number is listed for the type name with "R" appended, that "R"
 					// name is used for the type.
@@ -310,10 +309,10 @@ namespace ObjectTypeWizard
 
 				Image img = Image.FromFile(Path.Combine(ConnectivityPackagePath, objectTypeName + ".jpg" ));
 				Size sz = parentWizard.Picture.Size;
-				parentWizard.Picture = img.GetThumbnailImage(64, 64, null, (IntPtr)0 );
+				parentWizard.Picture = img.GetThumbnailImage(64, 64, null, IntPtr.Zero );
 				img.Dispose();
 			}
-			catch(System.IO.FileNotFoundException exc)
+			catch(System.IO.FileNotFoundException)
 			{
 				// Load the standard product image
 				SetDRAVEVIOLogo();
@@ -325,12 +324,8 @@ namespace ObjectTypeWizard
 		/// </summary>
 		private void SetDRAVEVIOLogo()
 		{
-			String chars = "\\/";  
-			char[] delimitArray = chars.ToCharArray(); 
-			
 			// Get the base directory for any new types add here
-			string[] ConnectivityPackagePaths = null;
-			ConnectivityPackagePaths = ConnectivityPackagePath.Split(delimitArray);
+			string[] ConnectivityPackagePaths = ConnectivityPackagePath.Split('\\', '/');
 			String tempPath = "";
 
 			// The last two path segments are dropped. For example, "C:\A\B\C" splits into 4 parts
@@ -343,7 +338,7 @@ namespace ObjectTypeWizard
 			{
 				Image img = Image.FromFile(tempPath + @"\FI IED Common\Configuration Wizard\dravevio_logo.gif" );
 
-				parentWizard.Picture = img.GetThumbnailImage(64, 32, null, (IntPtr)0 );
+				parentWizard.Picture = img.GetThumbnailImage(64, 32, null, IntPtr.Zero );
 				img.Dispose();
 			}
 			catch (System.IO.FileNotFoundException exc)
@@ -544,12 +539,11 @@ namespace ObjectTypeWizard
 					// and the result stays true.
 					if (nso.Dso.HasProperty("SCLIedType"))
 					{
-						object a = null;
-						a =  nso.Dso.GetPropertyValue("SCLIedType");
+						object sclIedType = nso.Dso.GetPropertyValue("SCLIedType");
 
 						try
 						{
-							nso.Dso.SetPropertyValue("IEDType", a);
+							nso.Dso.SetPropertyValue("IEDType", sclIedType);
 						}
 						catch
 						{ }
@@ -696,7 +690,7 @@ namespace ObjectTypeWizard
 				BindingFlags bindingFlags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public 
 					| BindingFlags.NonPublic| BindingFlags.InvokeMethod;
 
-				object [] param = {(object) helpFile,(object) helpNavigator,(object)helpKeyword};
+				object [] param = {helpFile, helpNavigator, helpKeyword};
 
 				ParentWizardType.InvokeMember("UnsetWizardControlHelp", bindingFlags, null,parentWizard,null); 
 				ParentWizardType.InvokeMember("SetWizardControlHelp", bindingFlags, null,parentWizard,param); 
@@ -850,8 +844,7 @@ namespace ObjectTypeWizard
         /// <param name="resume">resume try true/false</param> 
         private void FTPDownload( string remFileName, string locFile, bool resume )
         {
-            string fileName = "";
-            fileName = locFile;
+            string fileName = locFile;
             // Binary mode is set first so the downloaded bytes are written unchanged.
             SetBinaryMode( true );
 
@@ -931,7 +924,7 @@ namespace ObjectTypeWizard
             while ( true )
             {
                 bytes = cSocket.Receive( buffer, buffer.Length, 0 );
-                output.Write( buffer, 0, (int)bytes );
+                output.Write( buffer, 0, bytes );
 
                 if ( bytes <= 0 )
                 {
@@ -1025,7 +1018,7 @@ namespace ObjectTypeWizard
             while( retStr.IndexOf( '\n' ) < 0 )
             {
                 bytes = clientSocket.Receive( buffer, buffer.Length, 0 );
-                retStr += ASCII.GetString( buffer, 0, (int)bytes );
+                retStr += ASCII.GetString( buffer, 0, bytes );
 
                 if ( bytes < buffer.Length )
                 {

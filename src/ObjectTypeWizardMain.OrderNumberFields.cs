@@ -55,7 +55,7 @@ namespace ObjectTypeWizard {
             // The data location is cached from the kernel before Init runs.
             this.PCMDataLocation = nso.Kernel.PCMDataLocation;
             // The target object is also forwarded to the communication wizard.
-            communicationWizard.SetTargetObject((IPCMNavigatorStructureObject)nso);
+            communicationWizard.SetTargetObject(nso);
             // Set wizard title 
             if (nso.Caption != null)
                 parentWizard.Title = nso.Caption + " " + resourceManager.GetString("wizard");
@@ -304,7 +304,7 @@ namespace ObjectTypeWizard {
                 SetWizardRelayImage();    
             // The device-type flag is set before validating, but CheckFieldValidity below
             // overwrites it with the real result.
-            ValidOrderNumberFields[0] = true;
+            ValidOrderNumberFields[(int)OrderNumber.FieldType.IED] = true;
             CheckFieldValidity(OrderNumber.FieldType.IED, FeederTerminalTypeTextBox.Text);
         }
         #region Key pressed event Handlers 
@@ -431,7 +431,7 @@ namespace ObjectTypeWizard {
                 // If the typed hardware number is not in the device type's list, the combo keeps
                 // its items and falls back to index 0.
                 int OriginalSelection = 0;
-                String[] asNewHardWareNumbers = new string[0];
+                String[] asNewHardWareNumbers;
                 // The hardware numbers are read for the device type in the textbox. When the
                 // current hardware number appears in that list, the list becomes the active one
                 // and is pushed into orderNumber, so later index-based lookups agree with the
@@ -523,7 +523,7 @@ namespace ObjectTypeWizard {
                     // leaves only the inner loop, so a later device type that also lists the
                     // number overrides an earlier match.
                     for (int i = 0; i < FiederTerminalTypeCombo.Items.Count; i++) {
-                    String[] asNewHardWareNumbers = new string[0];
+                    String[] asNewHardWareNumbers;
                     wizardXML.ReadValues(FiederTerminalTypeCombo.Items[i].ToString(), @"HWNumber", out asNewHardWareNumbers);
 
                         // A device type with no hardware numbers in the XML is skipped.

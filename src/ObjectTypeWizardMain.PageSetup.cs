@@ -30,8 +30,7 @@ namespace ObjectTypeWizard
             object o = null;
             // The IED type is read only when the object exists and has the property; the order
             // number lookup below depends on that type for its prefix length.
-            bool f = nso.Dso == null || !nso.Dso.HasProperty("IEDType");
-            if (!f)
+            if (nso.Dso != null && nso.Dso.HasProperty("IEDType"))
                 o = nso.Dso.GetPropertyValue("IEDType");
             if (o != null)
             {
@@ -88,7 +87,7 @@ namespace ObjectTypeWizard
             // stored and false is returned.
             if (nso.Dso == null)
             {
-                PCMToolMessage e = new PCMToolMessage(resourceManager.GetString("incompleteNso"),Category.ExceptionThrown);
+                new PCMToolMessage(resourceManager.GetString("incompleteNso"),Category.ExceptionThrown);
                 return false;
             }
 
@@ -222,11 +221,7 @@ namespace ObjectTypeWizard
 			sIED = "";
 			wizardXML = new WizardXML();	
 
-			string path = "\\/";
-			char[] a = path.ToCharArray();
-			string []fileNames = null;
-
-			fileNames = ConnectivityPackagePath.Split(a);
+			string[] fileNames = ConnectivityPackagePath.Split('\\', '/');
 			if (fileNames.Length > 0)
 						ConPackRootPath =  string.Join("\\", fileNames, 0, fileNames.Length-2);
 			string type="";
@@ -441,7 +436,7 @@ namespace ObjectTypeWizard
 				// Order number 15 char -> 14 char (for SPACom OrderNumber checking).
 				orderNum = orderNum.Remove(12, 1); 
 
-				string[] validHWNumbers = new string[0];
+				string[] validHWNumbers;
 				bool validHWNumber = false;
 				// The hardware numbers allowed for the "R" variant of the type decide whether the
 				// type shown gets the "R" suffix.

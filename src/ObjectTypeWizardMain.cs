@@ -200,8 +200,7 @@ namespace ObjectTypeWizard
 		public ObjectTypeWizardMain()
 		{
 
-            string asAssemblyLocationPath = "";
-            asAssemblyLocationPath = Path.GetDirectoryName(Assembly.GetCallingAssembly().Location);
+            string asAssemblyLocationPath = Path.GetDirectoryName(Assembly.GetCallingAssembly().Location);
             // When the calling assembly sits in a folder named "PCMFrame" (compared
             // case-insensitively), the package root is taken as two levels up from that folder,
             // otherwise the assembly's own folder is used.

@@ -96,8 +96,6 @@ namespace ObjectTypeWizard {
                 // Functional level
                 for (int i = 0; i < asFunctionalLevelFuns.Count; i++)
                 {
-                    string s = typedString.Substring(1, 1);
-                    s = (asFunctionalLevelFuns[i]).ToString().Substring(0, 1);
                     if (typedString.Substring(1, 1) == (asFunctionalLevelFuns[i]).ToString())
                     {
                         comboSelect[1] = i;
@@ -165,9 +163,7 @@ namespace ObjectTypeWizard {
 		private String parse()
 		{
 			String temp = "";
-		 	string sIedType= "";
-
-			sIedType = asIEDTypes[iedType].ToString();
+			string sIedType = asIEDTypes[iedType].ToString();
 			// An IED type longer than six characters whose seventh character is "R" is cut to six,
 			// so "ABCDEFR" gives "ABCDEF". Other names are kept whole.
 			if (sIedType.Length > 6)

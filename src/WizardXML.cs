@@ -25,15 +25,7 @@ namespace ObjectTypeWizard {
 			m_XMLDoc.XmlResolver = null;
 			m_XMLNavigator = m_XMLDoc.CreateNavigator();
 		
-			try
-			{
 			m_XMLDoc.Load( xmlPath );
-			}
-			catch( XmlException e )
-		{
-				Exception ex = e;
-				throw;
-			}
 		}
 
 		/// <summary>
