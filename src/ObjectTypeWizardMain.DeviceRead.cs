@@ -37,8 +37,8 @@ namespace ObjectTypeWizard
 			catch
 			{
 			}
-			PCMParameterDescription[] hde0 = new PCMParameterDescription[1];
-			hde0[0] = new PCMParameterDescription("F");
+			PCMParameterDescription[] typeParameter = new PCMParameterDescription[1];
+			typeParameter[0] = new PCMParameterDescription("F");
 			// The event is reset before the job starts, so a signal left by an earlier job cannot
 			// end this wait at once.
 			mre.Reset();
@@ -51,17 +51,17 @@ namespace ObjectTypeWizard
 					communicationWrapper.RetryCount		= 9;
 					communicationWrapper.RetryDelay		= 10000; 				
 				}
-			communicationWrapper.StartParameterReadJob( hde0, ParameterJobControl.Secondary );
-		    bool done0 = false;
+			communicationWrapper.StartParameterReadJob( typeParameter, ParameterJobControl.Secondary );
+		    bool typeRead = false;
 		    if (bIED_dialup)
-				done0 = mre.WaitOne(90000, false);
+				typeRead = mre.WaitOne(90000, false);
 			else
-				done0 = mre.WaitOne(30000, false);
+				typeRead = mre.WaitOne(30000, false);
 			// The retry settings go back to a single attempt after each read, so later file
 			// transfers over the same wrapper are not retried.
 			communicationWrapper.RetryCount		= 1; 
 			communicationWrapper.RetryDelay		= 1; //No retry file transfer 
-			if( done0 )
+			if( typeRead )
 			{
 				switch(jobStatus)
 				{
@@ -105,8 +105,8 @@ namespace ObjectTypeWizard
 			
 			if (asIEDIdentificationParameters.Length > 0)
 			{
-				PCMParameterDescription[] hde1 = new PCMParameterDescription[1];
-				hde1[0] = new PCMParameterDescription(asIEDIdentificationParameters[0]);
+				PCMParameterDescription[] revisionParameter = new PCMParameterDescription[1];
+				revisionParameter[0] = new PCMParameterDescription(asIEDIdentificationParameters[0]);
 				mre.Reset();
 				communicationWrapper.RetryCount		= 10;
 				communicationWrapper.RetryDelay		= 3000;
@@ -115,15 +115,15 @@ namespace ObjectTypeWizard
 						communicationWrapper.RetryCount		= 9;
 						communicationWrapper.RetryDelay		= 10000; 				
 					}
-				communicationWrapper.StartParameterReadJob( hde1, ParameterJobControl.Secondary );
-				bool done1 = false;
+				communicationWrapper.StartParameterReadJob( revisionParameter, ParameterJobControl.Secondary );
+				bool revisionRead = false;
 			    if (bIED_dialup)
-					done1 = mre.WaitOne(90000,false);
+					revisionRead = mre.WaitOne(90000,false);
 				else
-					done1 = mre.WaitOne(30000,false);
+					revisionRead = mre.WaitOne(30000,false);
 				communicationWrapper.RetryCount		= 1; 
 				communicationWrapper.RetryDelay		= 1; //No retry file transfer 		
-				if( done1 )
+				if( revisionRead )
 				{
 					switch(jobStatus)
 					{
@@ -167,8 +167,8 @@ namespace ObjectTypeWizard
 			// which only ends the session.
 			if (asIEDIdentificationParameters.Length > 0 && (SWRevisionInfoLabel.Text.IndexOf("3.5") > 0))
 			{
-				PCMParameterDescription[] hde2 = new PCMParameterDescription[1];
-				hde2[0] = new PCMParameterDescription("1V6");
+				PCMParameterDescription[] orderNumberParameter = new PCMParameterDescription[1];
+				orderNumberParameter[0] = new PCMParameterDescription("1V6");
 				mre.Reset();
 				communicationWrapper.RetryCount		= 10;
 				communicationWrapper.RetryDelay		= 3000;
@@ -177,15 +177,15 @@ namespace ObjectTypeWizard
 						communicationWrapper.RetryCount		= 9;
 						communicationWrapper.RetryDelay		= 10000; 				
 					}
-				communicationWrapper.StartParameterReadJob( hde2, ParameterJobControl.Secondary );
-				bool done2 = false;
+				communicationWrapper.StartParameterReadJob( orderNumberParameter, ParameterJobControl.Secondary );
+				bool orderNumberRead = false;
 			    if (bIED_dialup)
-					done2 = mre.WaitOne(90000,false);
+					orderNumberRead = mre.WaitOne(90000,false);
 				else
-					done2 = mre.WaitOne(30000,false);
+					orderNumberRead = mre.WaitOne(30000,false);
 				communicationWrapper.RetryCount		= 1; 
 				communicationWrapper.RetryDelay		= 1; //No retry file transfer 				
-				if( done2 )
+				if( orderNumberRead )
 				{
 					switch( jobStatus )
 					{
@@ -467,19 +467,19 @@ namespace ObjectTypeWizard
  				// First job: the mimic file. Its handlers are replaced before the second job so
  				// that each result reaches the right handler.
  				PCMFileDescription file_desc_mimic		= new PCMFileDescription( FileType.MMIMimicBinaryFile, "5" ); 			
-				string tmpresult = "";
+				string mimicFilePath = "";
 				
 				try
 				{
  					if (PCMDataLocation!="")
- 						tmpresult        = Path.Combine(PCMDataLocation, "FIConPackImportedCID");
+ 						mimicFilePath        = Path.Combine(PCMDataLocation, "FIConPackImportedCID");
  					else
- 						tmpresult        = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "FIConPackImportedCID");
- 					if (!Directory.Exists(tmpresult))
- 						Directory.CreateDirectory(tmpresult);
- 					// If creating the folder throws, tmpresult may be left as a folder path or
+ 						mimicFilePath        = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "FIConPackImportedCID");
+ 					if (!Directory.Exists(mimicFilePath))
+ 						Directory.CreateDirectory(mimicFilePath);
+ 					// If creating the folder throws, mimicFilePath may be left as a folder path or
  					// empty, and the save below then goes to that value.
- 					tmpresult        = Path.Combine(tmpresult, "mimic.bin");
+ 					mimicFilePath        = Path.Combine(mimicFilePath, "mimic.bin");
 				}
 				catch
 				{
@@ -503,10 +503,10 @@ namespace ObjectTypeWizard
 					switch (fileJobStatus)
 					{
 						case FileJobStatus.Failed:
-							// An empty tmpresult marks a missing mimic file. It is still passed to
+							// An empty mimicFilePath marks a missing mimic file. It is still passed to
 							// the import below, because the function block read goes on
 							// regardless.
-							tmpresult		= "";
+							mimicFilePath		= "";
 							MMIFileDownloadResultLabel.Text			= resourceManager.GetString("mimicscanCompleteError");									
 							MMIFileDownloadResultLabel_ok.Text		= "";
 							MMIFileDownloadResultLabel_ok.Update();							
@@ -520,12 +520,12 @@ namespace ObjectTypeWizard
 							// save the file
 							try
 							{
-								fileJobDesc.Save(tmpresult);
+								fileJobDesc.Save(mimicFilePath);
 							}
 							catch (Exception e)
 							{
 								new PCMToolException(e);
-								tmpresult = "";
+								mimicFilePath = "";
 								MMIFileDownloadResultLabel.Text			= resourceManager.GetString("mimicscanCompleteError");									
 								MMIFileDownloadResultLabel_ok.Text		= "";
 								MMIFileDownloadResultLabel_ok.Update();							
@@ -543,14 +543,14 @@ namespace ObjectTypeWizard
 							ReadMMIFileButton.Enabled				= false;
 							break;
 						default:
-							tmpresult		= "";
+							mimicFilePath		= "";
 							MessageBox.Show( this, communicationFailed, resourceManager.GetString("commError"), MessageBoxButtons.OK, MessageBoxIcon.Error );
 							break;
 					}
 				}
 				else
 				{
-					tmpresult		= "";
+					mimicFilePath		= "";
 					MMIFileDownloadResultLabel.Text			= resourceManager.GetString("mimicscanCompleteError");									
 					MMIFileDownloadResultLabel_ok.Text		= "";
 					MMIFileDownloadResultLabel_ok.Update();					
@@ -621,7 +621,7 @@ namespace ObjectTypeWizard
 										// InvokeMember throws and the error branch is taken.
 										type = nso.PCMObjectType.GetType();
 										if(type != null) 
-											type.InvokeMember("ImportConfigurationFromWizard", System.Reflection.BindingFlags.InvokeMethod, null, nso.PCMObjectType, new Object [] { nso, ChannelMappings, tmpresult });
+											type.InvokeMember("ImportConfigurationFromWizard", System.Reflection.BindingFlags.InvokeMethod, null, nso.PCMObjectType, new Object [] { nso, ChannelMappings, mimicFilePath });
 									}
 								}										
 								catch(Exception exc)

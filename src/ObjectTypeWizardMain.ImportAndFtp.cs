@@ -565,20 +565,20 @@ namespace ObjectTypeWizard
 		private string GetProtocol(IPCMNavigatorStructureObject nso)
 		{
 			bool foundProtocol = false;
-			IPCMNavigatorStructureObject ei = null;
+			IPCMNavigatorStructureObject node = null;
 			string protocol = "";
 
                 // Outside the Topology view, the object is mapped to its Topology counterpart. If
                 // its DSO is not in Topology, or the mapping throws, no protocol is returned.
                 if (!nso.Kernel.Navigator.ActiveStructure.Equals(DRAVEVIO.PCM.Data.EnumTypes.DataStructureType.Topology))
                 {
-                    IPCMNavigatorStructure[] strus = nso.Kernel.Navigator.GetStructures();
-                    IPCMNavigatorStructure ConnSturucture = null;
-                    foreach (IPCMNavigatorStructure strNext in strus)
+                    IPCMNavigatorStructure[] structures = nso.Kernel.Navigator.GetStructures();
+                    IPCMNavigatorStructure topologyStructure = null;
+                    foreach (IPCMNavigatorStructure strNext in structures)
                     {
                         if (strNext.StructureType.Equals(DataStructureType.Topology))
                         {
-                            ConnSturucture = strNext;
+                            topologyStructure = strNext;
                             break;
                         }
                     }
@@ -589,7 +589,7 @@ namespace ObjectTypeWizard
                             (nso.Dso as DRAVEVIO.PCM.Data.DataStructureObject).DataStructureTypeCollection.Contains(
                             DataStructureType.Topology))
                         {
-                            ei = ConnSturucture.GetObject(nso.Dso);
+                            node = topologyStructure.GetObject(nso.Dso);
                         }
                         else
                             return "";
@@ -600,20 +600,20 @@ namespace ObjectTypeWizard
                     }
 	            }
 	            else
-		            ei = nso;
+		            node = nso;
 
 	        // The walk goes up through the parents and stops at the first ProtocolName, at an ACD
 	        // object, or at the root. The result is "" when none is found.
-	        while ( !foundProtocol && ei != null && !ei.Dso.DataStructureObjectType.Equals(DRAVEVIO.PCM.Data.EnumTypes.DataStructureObjectType.ACD) )
+	        while ( !foundProtocol && node != null && !node.Dso.DataStructureObjectType.Equals(DRAVEVIO.PCM.Data.EnumTypes.DataStructureObjectType.ACD) )
 
 		    {
-			    if ( ei.Dso.HasProperty( "ProtocolName" ) )
+			    if ( node.Dso.HasProperty( "ProtocolName" ) )
 			    {
-				    protocol = (string) ei.Dso.GetPropertyValue( "ProtocolName" );
+				    protocol = (string) node.Dso.GetPropertyValue( "ProtocolName" );
 				    foundProtocol = true;
 			    }
 
-			    ei = ei.GetParent();
+			    node = node.GetParent();
 		    }
 
 			return protocol;
@@ -923,7 +923,7 @@ namespace ObjectTypeWizard
             // effect.
             while ( true )
             {
-                bytes = cSocket.Receive( buffer, buffer.Length, 0 );
+                bytes = dataSocket.Receive( buffer, buffer.Length, 0 );
                 output.Write( buffer, 0, bytes );
 
                 if ( bytes <= 0 )
@@ -938,10 +938,10 @@ namespace ObjectTypeWizard
 
             // The data socket is closed before the final reply is read. The 226/250 completion
             // reply follows the end of the data transfer.
-            if ( cSocket.Connected )
+            if ( dataSocket.Connected )
             {
-                cSocket.Close();
-                cSocket = null;
+                dataSocket.Close();
+                dataSocket = null;
 
                 if ( debug ) 
                 {
@@ -989,10 +989,10 @@ namespace ObjectTypeWizard
         {
             ftpKept = "";
 
-            if ( cSocket != null ) 
+            if ( dataSocket != null ) 
             {
-                cSocket.Close();
-                cSocket = null;
+                dataSocket.Close();
+                dataSocket = null;
             }
 
             if ( clientSocket != null )
@@ -1116,12 +1116,12 @@ namespace ObjectTypeWizard
             string ipAddress = parts[0] + "." + parts[1] + "."+ parts[2] + "." + parts[3];
             int port = (parts[4] << 8) + parts[5];
 
-            cSocket = new Socket(AddressFamily.InterNetwork,SocketType.Stream, ProtocolType.Tcp );
+            dataSocket = new Socket(AddressFamily.InterNetwork,SocketType.Stream, ProtocolType.Tcp );
             IPEndPoint ep = new IPEndPoint( IPAddress.Parse(ipAddress), port );
 
             try
             {
-                cSocket.Connect( ep );
+                dataSocket.Connect( ep );
 
                 if ( debug ) 
                     nso.Kernel.Navigator.OutputWindow.AddPane().OutputText("Data Socket connected");

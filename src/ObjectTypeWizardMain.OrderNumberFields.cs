@@ -162,8 +162,8 @@ namespace ObjectTypeWizard {
         private void SWRevisionCombo_SelectedIndexChanged(object sender, EventArgs e) {
             // The combo index is stored in orderNumber first, because the textbox text and the
             // validation below are both derived from it.
-            orderNumber.SoftwareReversion = ((ComboBox)sender).SelectedIndex;
-            this.SWRevision_TextBox.Text = orderNumber.GetSoftawareRevision();
+            orderNumber.SoftwareRevision = ((ComboBox)sender).SelectedIndex;
+            this.SWRevision_TextBox.Text = orderNumber.GetSoftwareRevision();
             SWRevisionInfoLabel.Text = asSWRevisionDescriptions[((ComboBox)sender).SelectedIndex];
             CheckFieldValidity(OrderNumber.FieldType.SWRevision, this.SWRevisionCombo.Text);
         }
@@ -796,11 +796,11 @@ namespace ObjectTypeWizard {
                         FiederTerminalTypeCombo.Text = orderNumber.GetIEDType();
                         break;
                     case OrderNumber.FieldType.SWRevision:
-                        SWRevisionCombo.Text = orderNumber.GetSoftawareRevision();
+                        SWRevisionCombo.Text = orderNumber.GetSoftwareRevision();
                         // Descriptions are looked up by the index stored in orderNumber. Each
                         // description array must be at least as long as its selection list, or
                         // this throws.
-                        SWRevisionInfoLabel.Text = asSWRevisionDescriptions[orderNumber.SoftwareReversion];
+                        SWRevisionInfoLabel.Text = asSWRevisionDescriptions[orderNumber.SoftwareRevision];
                         break;
                     case OrderNumber.FieldType.FunctionalLvl:
                         FunctionalLevelFunCombo.Text = orderNumber.GetFunctionalityLevel();

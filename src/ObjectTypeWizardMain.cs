@@ -140,7 +140,7 @@ namespace ObjectTypeWizard
 		private System.Windows.Forms.Button ScanOrderNumberButton;
 		private int bytes;
 		private System.Net.Sockets.Socket clientSocket;
-		private System.Net.Sockets.Socket cSocket;
+		private System.Net.Sockets.Socket dataSocket;
 		private int retValue;
 		private string reply;
 		private string ftpKept = "";

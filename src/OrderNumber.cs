@@ -10,7 +10,7 @@ namespace ObjectTypeWizard {
 		private String orderNumber;
 		
 		// identity
-		private int softwareReversion;
+		private int softwareRevision;
 		private int functionalityLevel;
 		private int hardwareNumber;
 		private int auxilaryVoltageRange;
@@ -46,7 +46,7 @@ namespace ObjectTypeWizard {
 		public OrderNumber()
 		{
 			orderNumber = "";
-			softwareReversion = 0;
+			softwareRevision = 0;
 			functionalityLevel = 0;
 			hardwareNumber = 0;
 			auxilaryVoltageRange = 0;
@@ -175,7 +175,7 @@ namespace ObjectTypeWizard {
 			}
 			temp = temp + sIedType;
 
-			temp = temp + asSWRevisions[softwareReversion];
+			temp = temp + asSWRevisions[softwareRevision];
 			temp = temp + asFunctionalLevelFuns[functionalityLevel];
 			temp = temp + asHWNumbers[HardwareNumber];
 			temp = temp + asAuxiliarVoltageRanges[auxilaryVoltageRange];
@@ -185,15 +185,15 @@ namespace ObjectTypeWizard {
 			return temp;
 		}
 
-		public int SoftwareReversion
+		public int SoftwareRevision
 		{
 			set
 			{
-				softwareReversion = value;
+				softwareRevision = value;
 			}
 			get
 			{
-				return softwareReversion;
+				return softwareRevision;
 			}
 		}
 
@@ -299,9 +299,9 @@ namespace ObjectTypeWizard {
 			asSensorSupports.AddRange(_asSensorSupports);
 		}
 
-		public string GetSoftawareRevision()
+		public string GetSoftwareRevision()
 		{
-			return asSWRevisions[softwareReversion].ToString();			
+			return asSWRevisions[softwareRevision].ToString();			
 		}
 
 		public string GetFunctionalityLevel()
@@ -399,7 +399,7 @@ namespace ObjectTypeWizard {
 			out String[] asDisplaysSupports,
 			out String[] asSensorSupports)
 		{
-			softwareReversion = 0;
+			softwareRevision = 0;
 			functionalityLevel = 0;
 			hardwareNumber = 0;
 			auxilaryVoltageRange = 0;

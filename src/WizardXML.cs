@@ -62,16 +62,16 @@ namespace ObjectTypeWizard {
 		/// </summary>
 		public void MakeXPathQuery( string sXPath,out string[] asStrings)
 		{
-			XPathNodeIterator m_Iterator;
-			m_Iterator = m_XMLNavigator.Select(sXPath);
+			XPathNodeIterator iterator;
+			iterator = m_XMLNavigator.Select(sXPath);
 
-			if (m_Iterator.Count != 0)
+			if (iterator.Count != 0)
 			{
-				asStrings = new String[m_Iterator.Count];
+				asStrings = new String[iterator.Count];
 
-				while (m_Iterator.MoveNext())
+				while (iterator.MoveNext())
 				{
-					asStrings[m_Iterator.CurrentPosition-1] = m_Iterator.Current.Value;
+					asStrings[iterator.CurrentPosition-1] = iterator.Current.Value;
 				}
 			}
 			else
@@ -85,15 +85,15 @@ namespace ObjectTypeWizard {
 		/// </summary>
 		public void MakeXPathQuery( string sXPath,out string sString)
 		{
-			XPathNodeIterator m_Iterator;
-			m_Iterator = m_XMLNavigator.Select(sXPath);
+			XPathNodeIterator iterator;
+			iterator = m_XMLNavigator.Select(sXPath);
 
-			if (m_Iterator.Count != 0)
+			if (iterator.Count != 0)
 			{
 				sString = "";
-				if (m_Iterator.MoveNext())
+				if (iterator.MoveNext())
 				{
-					sString = m_Iterator.Current.Value;
+					sString = iterator.Current.Value;
 				}
 			}
 			else
@@ -113,12 +113,12 @@ namespace ObjectTypeWizard {
 		{
 			string sFunction;
 			sFunction = "//IED[@ID='" + sIED + "']//" +  sColumnID + "/" + sColumnID + "ID";
-			string[] tmp;
-			MakeXPathQuery(sFunction, out tmp);
-			asDescriptions = new string[tmp.Length];
-			for (int ctr = 0; ctr < tmp.Length; ctr++) 
+			string[] ids;
+			MakeXPathQuery(sFunction, out ids);
+			asDescriptions = new string[ids.Length];
+			for (int ctr = 0; ctr < ids.Length; ctr++) 
 			{
-				sFunction = "//Descriptions//" + sColumnID +  "[@ID='" + tmp[ctr] + "']";
+				sFunction = "//Descriptions//" + sColumnID +  "[@ID='" + ids[ctr] + "']";
 				MakeXPathQuery(sFunction, out asDescriptions[ctr]);
 			}
 		}
@@ -127,13 +127,13 @@ namespace ObjectTypeWizard {
 		{
 			string sFunction;
 			sFunction = "//IED[@ID='" + sIED + "']//" +  sColumnID + "/" + sField;
-			string[] tmp;
-			MakeXPathQuery(sFunction, out tmp);
-            asDescriptions = new string[tmp.Length];
-			for (int ctr = 0; ctr < tmp.Length; ctr++) 
+			string[] ids;
+			MakeXPathQuery(sFunction, out ids);
+            asDescriptions = new string[ids.Length];
+			for (int ctr = 0; ctr < ids.Length; ctr++) 
 			{
                 // Only the suffix "ID" is removed: "SensorID" gives "Sensor", and "GRIDID" gives "GRID".
-                sFunction = "//Descriptions//" + (sField.EndsWith("ID") ? sField.Substring(0, sField.Length - 2) : sField) + "[@ID='" + tmp[ctr] + "']";
+                sFunction = "//Descriptions//" + (sField.EndsWith("ID") ? sField.Substring(0, sField.Length - 2) : sField) + "[@ID='" + ids[ctr] + "']";
 				MakeXPathQuery(sFunction, out asDescriptions[ctr]);
 			}
 		}

@@ -160,7 +160,7 @@ namespace Tests
 			number.SetIdentityStrings(new[] { "REF601", "REF601R" }, new[] { "101", "201" }, new[] { "B", "C" }, new[] { "H", "L" }, new[] { "A", "B" }, new[] { "D", "N" }, new[] { "N", "S" });
 			number.IEDType = 1;
 			number.HardwareNumber = 1;
-			number.SoftwareReversion = 1;
+			number.SoftwareRevision = 1;
 			Assert.Equal("REF601CA201HND", number.Get());
 			Assert.True(number.CheckFieldValidity(OrderNumber.FieldType.SWRevision, "c"));
 			Assert.False(number.CheckFieldValidity(OrderNumber.FieldType.SWRevision, "C"));
